@@ -104,7 +104,7 @@ public class BonusMultiplier : MonoBehaviour {
         ta = GetComponent<TweenAlpha>();
         tr = GetComponent<TweenRotation>();
         if (multiplierPiece != null)
-            PBInfo.DestoryAllChildren(multiplierPiece.transform);
+            PBInfo.DestroyAllChildren(multiplierPiece.transform);
         label.text = "OFF";
         NGUITools.SetActive(gameObject, false);
         lastMultiplier = -1;

@@ -300,17 +300,17 @@ public class CBDManager : MonoBehaviour
 		
 		if (hearts > 0) { //updates hearts/stars within zone
 			if (totalHearts > 0) {
-				GameCenterManager.ReportAchievementsProgress(GameCenterAchievementID.sweep, 100f);
+				GameCenterManager.ReportAchievementsProgress((int)Achievements.oneSkull, 100f);
 			}
 			if (oldTotal > 0) {
 				if (totalHearts >= 25) {
-					GameCenterManager.ReportAchievementsProgress(GameCenterAchievementID.helper, 100f);
+					GameCenterManager.ReportAchievementsProgress((int)Achievements.skulls25, 100f);
 				}
 				if (Application.platform == RuntimePlatform.IPhonePlayer) {
 					int rating = (int)(100*totalHearts/(270f));
-					GameCenterManager.ReportAchievementsProgress(GameCenterAchievementID.sweetness, rating);
+					GameCenterManager.ReportAchievementsProgress((int)Achievements.allSkulls, rating);
 				} else if (totalHearts == 270) {
-					GameCenterManager.ReportAchievementsProgress(GameCenterAchievementID.sweetness, 100);
+					GameCenterManager.ReportAchievementsProgress((int)Achievements.allSkulls, 100);
 				}
 			}
 			int index = (int)level / LevelsPerZone;
@@ -325,7 +325,7 @@ public class CBDManager : MonoBehaviour
 				}
 			}
 			if (zoneComplete) {
-				GameCenterManager.ReportAchievementsProgress((GameCenterAchievementID)(3+index), 100);
+				GameCenterManager.ReportAchievementsProgress((int)Achievements.zone1 + index, 100);
 			}
 		}
 	}
@@ -407,7 +407,7 @@ public class CBDManager : MonoBehaviour
 		}
 	}
 	void playTapSound() {
-		AudioManager.PlaySFX(GameSound.buttonTap, 0.5f);
+		AudioManager.PlaySFX(SFX.TAP, 0.5f);
 	}
 	
 	private float autosaveTimer;

@@ -201,6 +201,8 @@ public class GameCenterManager : MonoBehaviour{
 	}
 	
 	static void GetAllLeaderBoardRankingsStartingWith( int leaderboardID){
+		for ( int i = leaderboardID; i < GameGlobal.GPlayLeaderboards.Length; i++ )
+			getGPLeaderBoardRanking(GameGlobal.GPlayLeaderboards[i], instance.gotRanking);
 	}
 	
 	static void parseGlobalResult(string result, int leaderboardID){
@@ -343,6 +345,7 @@ public class GameCenterManager : MonoBehaviour{
 	static void getGPLeaderBoardRanking(string leaderboardID, System.Action<string, int, long> resultCallBack){
 		if ( Application.platform != RuntimePlatform.Android || !isSignedIn )
 			return;		
+		PlayGamesPlatform.Instance.LoadScores(leaderboardID, (rank, score) => resultCallBack(GameGlobal.PBLeaderboardIDs[Array.IndexOf(GameGlobal.GPlayLeaderboards, leaderboardID)], rank, score));
 	}
 	#endif
 	

@@ -54,6 +54,7 @@ public enum TutorialSteps {
 	scoreBar,
 	explainGems,
 	tutorialFinished,
+	kDontAdvance = OFF,
 }
 
 public enum LevelNames {

@@ -492,7 +492,7 @@ public class GameGlobal : MonoBehaviour {
 			return true;
 		}
 		
-		GUIAlertDialog.ShowAlertDialog("Upgrade App?", "This option is only available in the full version of this App.", "Maybe Later", "Upgrade Now", new Action<int>(performUpgrade));
+		AlertBoxDialog.ShowAlertBox("Upgrade App?", "This option is only available in the full version of this App.", "Maybe Later", "Upgrade Now", new Action<int>(performUpgrade));
 		
 		return false;
 	}

@@ -164,7 +164,7 @@ public class LevelWinPanel : MonoBehaviour
 				NGUITools.AddMissingComponent<UISort>(fx).widgetInFrontOfMe = spr;
 			}
 			
-			AudioManager.PlaySFX(FF8EFFECTS.Wis_Cure, 1, 0, 1);
+			AudioManager.PlaySFX(SFX.EARNEDHEART, 1, 0, 1);
 			
 			heartIndex++;
 			if(heartIndex >= ScorePanel.HeartsEarned)
@@ -189,7 +189,7 @@ public class LevelWinPanel : MonoBehaviour
 			if(highestLevel == 89 && CBDManager.HeartsForLevel(highestLevel) > 0)
 				highestLevel = 90;
 			
-			GameCenterManager.ReportHighscore(highestLevel, ZONES.TimeZone);
+			GameCenterManager.ReportHighscore(highestLevel, (int)LEADERBOARDS.HighestLevel);
 		}
 		buttonsEnabled = true;
 		awardedGems = true;

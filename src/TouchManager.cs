@@ -344,15 +344,15 @@ public class TouchManager : MonoBehaviour
 			{
 				if (touchedObjects.Count == 4)
 				{
-					GameCenterManager.ReportAchievementsProgress((int) PBGameCenterID.AchievementNewCombo, 100, false);
+					GameCenterManager.ReportAchievementsProgress((int) Achievements.collect4, 100, false);
 				}
 				else if (touchedObjects.Count == 5)
 				{
-					GameCenterManager.ReportAchievementsProgress((int) PBGameCenterID.AchievementBigCombo, 100, false);
+					GameCenterManager.ReportAchievementsProgress((int) Achievements.collect5, 100, false);
 				}
 				else if (touchedObjects.Count == 6)
 				{
-					GameCenterManager.ReportAchievementsProgress((int) PBGameCenterID.AchievementMasterCombo, 100, false);
+					GameCenterManager.ReportAchievementsProgress((int) Achievements.collect6, 100, false);
 				}
 
 				if (touchedObjects.Count > 3)
