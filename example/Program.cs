@@ -85,8 +85,7 @@ public class Program
 
 	static List<UIPanel> panels()
 	{
-		List<UIPanel> list = all<UIPanel>().ToList();
-		return list.Where(p => p.GetComponent<AlertBoxDialog>() == null).Concat(list.Where(p => p.GetComponent<AlertBoxDialog>() != null)).ToList();
+		return all<UIPanel>().OrderBy(p => p.GetComponent<AlertBoxDialog>() != null).ToList();
 	}
 
 	static IEnumerable<Component> tappables(UIPanel panel)

@@ -159,7 +159,7 @@ namespace UnityEngine {
 	public static class Random {
 		static readonly System.Random rng = new System.Random();
 		public static float value { get { return (float)rng.NextDouble(); } }
-		public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }
+		public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : max < min ? rng.Next(max + 1, min + 1) : min; }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 	}
 }
