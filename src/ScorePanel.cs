@@ -8,7 +8,6 @@ public class ScorePanel : MonoBehaviour {
 	public UILabel scoreLabel;
 	public UISprite scoreBar;
 	public UISprite[] heartSprites;
-	public float unearnedHeartAlpha = 0.25f;
 
 	private int previousHighScore;
 	private bool shownHighScore;
@@ -45,7 +44,7 @@ public class ScorePanel : MonoBehaviour {
 		scoreLabel.text = score.ToString("N0");
 		scoreBar.fillAmount = Mathf.Clamp01((float)score / CBDManager.CurrentLevelInfo.targetScore);
 		for (int i = 0; i < heartSprites.Length; i++) {
-			heartSprites[i].alpha = score >= CBDManager.MinGoal * (i + 1) ? 1f : unearnedHeartAlpha;
+			heartSprites[i].alpha = score >= CBDManager.MinGoal * (i + 1) ? 1f : 0.25f;
 		}
 		if (!shownHighScore && previousHighScore > 0 && score > previousHighScore && CBDManager.GameMode == GAMEMODE.playing) {
 			shownHighScore = true;

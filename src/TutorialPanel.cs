@@ -80,6 +80,8 @@ public class TutorialPanel : MonoBehaviour {
 		} else if (TutorialIndex == TutorialSteps.connectFive && burstCount >= 5) {
 			SpawnGamePieces.Instance.AddThreeStars(addPieces(burstType, 3), Vector3.right * 2.75f);
 			advance();
+		} else if (burstCount > 0) {
+			addPieces(burstType, burstCount);
 		}
 		burstCount = 0;
 		burstBonus = false;
