@@ -15,9 +15,9 @@ public class Scene
 		GameObject globalObject = root("GameGlobal");
 		GameGlobal global = globalObject.AddComponent<GameGlobal>();
 		GameObject audioObject = root("AudioManager");
-		audioObject.AddComponent<AudioManager>().clips = clips("sfx", Enum.GetValues(typeof(SFX)).Length);
+		audioObject.AddComponent<AudioManager>().clips = clips(Enum.GetNames(typeof(SFX)));
 		GameObject musicObject = root("MusicManager");
-		musicObject.AddComponent<MusicManager>().tracks = clips("music", 2);
+		musicObject.AddComponent<MusicManager>().tracks = clips("music0", "music1");
 		prefabHolder = root("Prefabs");
 		GameObject prefabObject = root("PrefabManager");
 		PrefabManager prefabs = prefabObject.AddComponent<PrefabManager>();
@@ -305,9 +305,9 @@ public class Scene
 		return Enum.GetNames(type).Where(n => n != "count").Select(n => "[id]" + n.ToLower()).ToArray();
 	}
 
-	static AudioClip[] clips(string name, int count)
+	static AudioClip[] clips(params string[] names)
 	{
-		return Enumerable.Range(0, count).Select(i => AudioClip.Create(name + i, 1, 1, 44100, false, false)).ToArray();
+		return names.Select(name => AudioClip.Create(name, 1, 1, 44100, false, false)).ToArray();
 	}
 
 	static GameObject root(string name)

@@ -72,6 +72,11 @@ public sealed class Game : IDisposable
 		return Screen.Contains(line + "\n");
 	}
 
+	public void Shows(string text)
+	{
+		Assert.True(Screen.Contains(text), "expected:\n" + text + "\nin:\n" + Screen);
+	}
+
 	public string Log { get { lock (log) return log.ToString(); } }
 
 	public string Quit()
@@ -99,8 +104,10 @@ public sealed class Game : IDisposable
 
 	public int Gems()
 	{
-		Do("wait 3");
-		return Number(@"TitlePanel\n  label Candy Bubble Drop\n  label (\d+)\n");
+		Do("wait 1", "tap Gems");
+		int gems = Number(@"Gem Shop\n  label (\d+)\n");
+		Do("tap Close");
+		return gems;
 	}
 
 	public List<Piece> Pieces()
