@@ -88,7 +88,7 @@ namespace UnityEngine {
 			bool now = go.activeInHierarchy;
 			if (now == was) return;
 			foreach (Component c in go.components.ToArray()) if (now) c.Wake(); else c.Sleep();
-			foreach (Transform child in go.transform) if (child.gameObject.activeSelf) Changed(child.gameObject, was);
+			foreach (Transform child in go.transform) if (!now || child.gameObject.activeSelf) Changed(child.gameObject, was);
 		}
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name) {

@@ -57,10 +57,14 @@ namespace GooglePlayGames {
 
 		public void ShowAchievementsUI() {
 			Debug.Log("Google Play Games shows the achievements");
+			foreach (Achievement achievement in achievements.Values)
+				Debug.Log("achievement " + achievement.Id + " " + achievement.CurrentSteps);
 		}
 
 		public void ShowLeaderboardUI() {
 			Debug.Log("Google Play Games shows the leaderboards");
+			foreach (KeyValuePair<string, long> score in bestScores)
+				Debug.Log("leaderboard " + score.Key + " " + score.Value + " rank 1");
 		}
 	}
 }
