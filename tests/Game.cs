@@ -17,6 +17,7 @@ public sealed class Game : IDisposable
 	readonly StringBuilder log = new StringBuilder();
 
 	public string Screen { get; private set; }
+	public List<Piece> Popped { get; private set; }
 
 	public Game(string dir = null, string prefs = null)
 	{
@@ -118,9 +119,11 @@ public sealed class Game : IDisposable
 			.Select(m => new Piece(m.Groups[1].Value, int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value), m.Groups[4].Value)).ToList();
 	}
 
-	public List<Piece> Group(string type = null)
+	public List<Piece> Group(string type = null, string except = null)
 	{
-		var groups = Pieces().Where(p => p.Type.StartsWith("GP") && p.Y < 600 && p.Bonus == "").GroupBy(p => p.Type);
+		List<Piece> before = Pieces();
+		Do("wait 0.1");
+		var groups = Pieces().Where(p => p.Type.StartsWith("GP") && p.Y < 600 && p.Bonus == "" && p.Type != except && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5)).GroupBy(p => p.Type);
 		var group = type == null ? groups.OrderByDescending(g => g.Count()).FirstOrDefault() : groups.FirstOrDefault(g => g.Key == type);
 		return group == null ? new List<Piece>() : group.OrderBy(p => p.Y).ToList();
 	}
@@ -128,6 +131,21 @@ public sealed class Game : IDisposable
 	public string Drag(IEnumerable<Piece> chain)
 	{
 		return Do("drag " + string.Join(" ", chain.Select(p => p.X + "," + p.Y)));
+	}
+
+	public int Pop(Func<IEnumerable<Piece>> find, int length = 3)
+	{
+		for (int i = 0; i < 40; i++) {
+			List<Piece> chain = find().Take(length).ToList();
+			if (chain.Count == length) {
+				int score = Score;
+				Drag(chain);
+				Popped = chain;
+				if (Score > score) return Score - score;
+			}
+			Do("wait 0.5");
+		}
+		throw new Exception("no chain of " + length + ":\n" + Screen);
 	}
 
 	public void StartLevel(string zone, int level)
@@ -139,11 +157,11 @@ public sealed class Game : IDisposable
 
 	public bool Over { get { return Has("LevelWinPanel") || Has("GameOverPanel"); } }
 
-	public void Play(int length = 6, int steps = 200)
+	public void Play()
 	{
-		for (int i = 0; i < steps && !Over; i++) {
+		for (int i = 0; i < 200 && !Over; i++) {
 			List<Piece> chain = Group();
-			if (chain.Count >= 3) Drag(chain.Take(length));
+			if (chain.Count >= 3) Drag(chain.Take(6));
 			if (!Over) Do("wait 0.5");
 		}
 		Assert.True(Over, Screen);

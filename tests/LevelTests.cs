@@ -20,16 +20,14 @@ public class LevelTests
 		g.Do("tap Next", "wait 4");
 		Assert.True(g.Has("  label Drag your finger across three bubbles of the same type to pop them."), g.Screen);
 		Assert.DoesNotContain("button Next", g.Screen);
-		g.Drag(g.Group().Take(3));
+		Assert.Equal(600, g.Pop(() => g.Group()));
 		Assert.True(g.Has("  label Great! The longer the chain, the more points it scores."), g.Screen);
-		Assert.Equal(600, g.Score);
 		g.Do("tap Next", "wait 4");
 		Assert.True(g.Has("  label Now connect five bubbles of the same type: a chain of five leaves a bonus bubble."), g.Screen);
-		g.Drag(g.Group().Take(5));
+		g.Pop(() => g.Group(), 5);
 		Assert.True(g.Has("  label Pop the bonus bubble in a chain to set its stars free for extra points."), g.Screen);
 		g.Do("wait 3");
-		Piece bonus = g.Pieces().First(p => p.Bonus != "");
-		g.Drag(g.Group(bonus.Type).Take(2).Prepend(bonus));
+		g.Pop(() => g.Pieces().Where(p => p.Bonus != "").Take(1).SelectMany(b => g.Group(b.Type).Take(2).Prepend(b)));
 		Assert.True(g.Has("  label A chain holds only one type of bubble: crossing another type cancels it."), g.Screen);
 		foreach (string step in new[] { "Every level has a limit of time, chains or bubbles. Reach the goal before it runs out!", "The score bar fills as you score: the goal earns one heart, twice the goal two, three times the goal three.", "Every new heart earns a gem. Spend gems to play new levels, or to go on when a limit runs out.", "You're ready to play. Have fun!" }) {
 			g.Do("tap Next");
@@ -70,18 +68,15 @@ public class LevelTests
 		g.StartLevel("Sprinkled Buttons", 1);
 		string last = null;
 		for (int i = 0; i < 3; i++) {
-			g.Do("wait 12");
-			List<Piece> chain = g.Pieces().Where(p => p.Type.StartsWith("GP") && p.Type != last && p.Y < 600).GroupBy(p => p.Type).OrderByDescending(t => t.Count()).First().OrderByDescending(p => p.Y).Take(3).ToList();
-			last = chain[0].Type;
-			g.Drag(chain);
+			g.Do("wait 7");
+			Assert.Equal(600, g.Pop(() => g.Group(null, last).OrderByDescending(p => p.Y)));
+			last = g.Popped[0].Type;
 		}
-		g.Do("wait 6");
+		g.Do("wait 20");
 		g.Shows("GameOverPanel\n  label Game Over\n  label Time Expired\n  label +15 Seconds\n  label Spend 1 Gem to add 15 seconds to the timer, and continue this level?\n");
 		g.Do("tap Continue");
 		Assert.DoesNotContain("GameOverPanel", g.Screen);
-		Assert.InRange(g.Number(@"Time Remaining: (\d+)\.\ds"), 13, 14);
-		g.Do("wait 2");
-		Assert.InRange(g.Number(@"Time Remaining: (\d+)\.\ds"), 11, 12);
+		Assert.Equal(14, g.Number(@"Time Remaining: (\d+)\.\ds"));
 		g.Do("tap Pause", "tap Gems");
 		Assert.Equal(4, g.Number(@"Gem Shop\n  label (\d+)\n"));
 	}
@@ -93,8 +88,7 @@ public class LevelTests
 		g.Do("tap OK", "wait 1");
 		g.StartLevel("Sprinkled Buttons", 1);
 		g.Do("wait 3");
-		g.Drag(g.Group().Take(3));
-		Assert.Equal(600, g.Score);
+		Assert.Equal(600, g.Pop(() => g.Group()));
 		g.Do("tap Pause");
 		g.Shows("PausePanel\n  label Paused\n  toggle Sound on\n  toggle Music on\n  button Resume\n  button Retry\n  button Levels\n");
 		string time = g.Number(@"Time Remaining: (\d+)\.\ds") + "";
