@@ -53,7 +53,9 @@ public class LevelTests
 		g.Do("tap Next");
 		g.Shows("LevelSelectPanel\n  label Sprinkled Buttons\n  label Zone Score: " + score.ToString("N0"));
 		g.Shows(cell(1, hearts) + cell(2, 0) + "  button Cell 3 \"3\" padlock\n");
-		Assert.Contains("Event: LevelSuccess (L0000-" + hearts + ")", g.Quit());
+		string log = g.Quit();
+		Assert.Contains("Event: LevelSuccess (L0000-" + hearts + ")", log);
+		Assert.Contains("sound EARNEDHEART ", log);
 		using Game again = new Game(g.Dir);
 		Assert.Equal(5 + hearts, again.Gems());
 		again.Do("tap Zones", "tap Sprinkled Buttons");

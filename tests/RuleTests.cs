@@ -154,5 +154,6 @@ public class RuleTests
 		List<string> left = types();
 		Assert.DoesNotContain(g.Popped[1].Type, left);
 		Assert.True(left.Count <= before.Count - 2, string.Join(" ", before) + "\n" + g.Screen);
+		Assert.Contains("sound LIGHTNINGSOUND ", g.Log);
 	}
 }
