@@ -48,6 +48,11 @@ public class Program
 				EngineLoop.Frame(frameTime, false, point);
 				frames(framesAfterCommand);
 				break;
+			case "background":
+				EngineLoop.Pause(true);
+				EngineLoop.Pause(false);
+				frames(framesAfterCommand);
+				break;
 			case "wait":
 				frames(Mathf.RoundToInt(number(arg) / frameTime));
 				break;

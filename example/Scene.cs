@@ -84,9 +84,11 @@ public class Scene
 		UIButton[] settingsButtons = column(settings, -60,
 			("Website", settingsPanel.showWebsiteTapped),
 			("More Apps", settingsPanel.moreAppsTapped),
+			("Facebook", global.showFacebookPage),
+			("Share on Facebook", global.shareOnFacebookTapped),
 			("Restore", global.restorePurchaseTapped));
 		settingsPanel.otherButton = settingsButtons[1].gameObject;
-		settingsPanel.restoreButton = settingsButtons[2].gameObject;
+		settingsPanel.restoreButton = settingsButtons[4].gameObject;
 
 		GameObject play = panel(ui, "GamePlayPanel");
 		GameObject pieces = child(play, "GamePiecePanel");
@@ -101,6 +103,7 @@ public class Scene
 		wall(pieces, "Floor", 0, -330, 600, 60);
 		wall(pieces, "Left Wall", -250, 0, 60, 1400);
 		wall(pieces, "Right Wall", 250, 0, 60, 1400);
+		wall(pieces, "Ceiling", 0, 546, 600, 60);
 		TouchManager touch = add<TouchManager>(play, "Touch");
 		touch.touchLayer = 1 << BoardLayer;
 		touch.lineMaterial = new Material(string.Empty) { name = "line" };

@@ -110,6 +110,7 @@ public class PurchaseManager : MonoBehaviour {
 				};
 
                 isUsingUniBill = true;
+			}
 			 
 				if ( !Unibiller.Initialised ) {
 
@@ -118,7 +119,6 @@ public class PurchaseManager : MonoBehaviour {
 				} else {
 					instance.purchasesEnabled = true;
 				}
-			} 
         }
     }
     

@@ -50,10 +50,10 @@ public class LevelTests
 		int score = g.Number(@"label Score: ([\d,]+)\n");
 		int hearts = Math.Min(score / 2000, 3);
 		Assert.InRange(hearts, 1, 3);
-		g.Do("tap Next");
+		g.Do("tap Next", "background");
 		g.Shows("LevelSelectPanel\n  label Sprinkled Buttons\n  label Zone Score: " + score.ToString("N0"));
 		g.Shows(cell(1, hearts) + cell(2, 0) + "  button Cell 3 \"3\" padlock\n");
-		string log = g.Quit();
+		string log = g.Log;
 		Assert.Contains("Event: LevelSuccess (L0000-" + hearts + ")", log);
 		Assert.Contains("sound EARNEDHEART ", log);
 		using Game again = new Game(g.Dir);
@@ -81,6 +81,16 @@ public class LevelTests
 		Assert.Equal(14, g.Number(@"Time Remaining: (\d+)\.\ds"));
 		g.Do("tap Pause", "tap Gems");
 		Assert.Equal(4, g.Number(@"Gem Shop\n  label (\d+)\n"));
+	}
+
+	[Fact]
+	public void LevelStartShowsAnInterstitialAtMostOnceInItsDelay()
+	{
+		using Game g = new Game();
+		g.Do("tap OK", "wait 1");
+		g.StartLevel("Sprinkled Buttons", 1);
+		g.Do("tap Pause", "tap Levels", "tap Quit", "tap 1", "tap Start");
+		Assert.Equal(1, g.Quit().Split('\n').Count(l => l == "Unity Ads shows an ad"));
 	}
 
 	[Fact]
@@ -129,6 +139,7 @@ public class LevelTests
 		g.Do("wait 1");
 		Assert.True(g.Pieces().Average(p => p.Y) > height + 50, g.Screen);
 		g.Do("wait 6");
+		Assert.True(g.Pieces().All(p => p.X > 100 && p.X < 540 && p.Y < 1000), g.Screen);
 		g.Shows("  button Invert \"x3\"\n");
 		g.Do("tap Pause", "tap Gems");
 		Assert.Equal(13, g.Number(@"Gem Shop\n  label (\d+)\n"));

@@ -36,7 +36,7 @@ public class TitleTests
 	public void GemShopPurchaseIsRefusedAndRestoreFindsNothing()
 	{
 		using Game g = new Game();
-		g.Do("tap OK", "wait 3", "tap Gems");
+		g.Do("tap OK", "wait 3", "background", "tap Gems");
 		g.Shows("BuyGemPanel\n  label Gem Shop\n  label 5\n");
 		foreach (string gems in new[] { "10 Gems", "100 Gems" }) {
 			g.Do("tap " + gems);
@@ -136,13 +136,14 @@ public class TitleTests
 	public void ShareSavesAScreenshotAndSharesIt()
 	{
 		using Game g = new Game();
-		g.Do("tap OK", "wait 1", "tap Share", "wait 1");
+		g.Do("tap OK", "wait 1", "tap Share", "wait 1", "tap Settings", "tap Share on Facebook");
 		string shot = Path.Combine(g.Dir, "screenshot.png");
 		Assert.True(File.Exists(shot));
 		string log = g.Quit();
 		Assert.Contains("Share: Re:Candy Bubble Drop | Check out my 'Candy Bubble Drop' score", log);
 		Assert.Contains(" | " + shot, log);
 		Assert.Contains("Event: ShareComplete", log);
+		Assert.Contains("Share on Facebook: https://play.google.com/store/apps/details?id=com.yourcompany.candybubbledrop | Check out this fun game", log);
 	}
 
 	[Fact]

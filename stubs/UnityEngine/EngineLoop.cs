@@ -36,6 +36,10 @@ namespace UnityEngine {
 				if (d.Value <= Time.time) { pendingDestroys.Remove(d); DestroyNow(d.Key); }
 		}
 
+		public static void Pause(bool paused) {
+			Broadcast("OnApplicationPause", paused);
+		}
+
 		public static void Quit() {
 			Broadcast("OnApplicationQuit");
 			PlayerPrefs.Save();
@@ -55,8 +59,8 @@ namespace UnityEngine {
 			}
 		}
 
-		static void Broadcast(string message) {
-			foreach (Component c in Live()) if (c.live && c.started && !c.destroyed) c.Call(message);
+		static void Broadcast(string message, object arg = null) {
+			foreach (Component c in Live()) if (c.live && c.started && !c.destroyed) c.Call(message, arg);
 		}
 
 		internal static MethodInfo Find(Type type, string name) {
