@@ -119,11 +119,11 @@ public sealed class Game : IDisposable
 			.Select(m => new Piece(m.Groups[1].Value, int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value), m.Groups[4].Value)).ToList();
 	}
 
-	public List<Piece> Group(string type = null, string except = null)
+	public List<Piece> Group(string type = null, string except = null, string bonus = "")
 	{
 		List<Piece> before = Pieces();
 		Do("wait 0.1");
-		var groups = Pieces().Where(p => p.Type.StartsWith("GP") && p.Y < 600 && p.Bonus == "" && p.Type != except && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5)).GroupBy(p => p.Type);
+		var groups = Pieces().Where(p => p.Type.StartsWith("GP") && p.Y < 600 && p.Bonus == bonus && p.Type != except && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5)).GroupBy(p => p.Type);
 		var group = type == null ? groups.OrderByDescending(g => g.Count()).FirstOrDefault() : groups.FirstOrDefault(g => g.Key == type);
 		return group == null ? new List<Piece>() : group.OrderBy(p => p.Y).ToList();
 	}

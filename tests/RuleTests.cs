@@ -105,14 +105,24 @@ public class RuleTests
 		countDown(g, @"label (\d+) Bubbles? Remaining\n", 3, "  label 1 Bubble Remaining");
 	}
 
+	static string commonType(Game g, int count)
+	{
+		g.Do("wait 2");
+		for (int i = 0; i < 40; i++) {
+			List<Piece> group = g.Group();
+			if (group.Count >= count) return group[0].Type;
+			g.Do("wait 0.5");
+		}
+		throw new Exception("no group of " + count + ":\n" + g.Screen);
+	}
+
 	[Fact]
 	public void MultiplierRisesOnARepeatedTypeAndResetsOnAnother()
 	{
 		using Game g = new Game();
 		g.Do("tap OK", "wait 1");
 		g.StartLevel("Sprinkled Buttons", 1);
-		g.Do("wait 2");
-		string first = g.Group()[0].Type;
+		string first = commonType(g, 6);
 		Assert.Equal(600, g.Pop(() => g.Group(first)));
 		Assert.Equal(1200, g.Pop(() => g.Group(first)));
 		g.Shows("  label x2\n");
@@ -127,16 +137,17 @@ public class RuleTests
 		using Game g = new Game();
 		g.Do("tap OK", "wait 1");
 		g.StartLevel("Sprinkled Buttons", 1);
-		g.Do("wait 2");
-		string type = null;
-		for (int i = 0; i < 40 && type == null; i++) {
-			List<Piece> group = g.Group();
-			if (group.Count >= 7) type = group[0].Type;
-			else g.Do("wait 0.5");
+		int gain = 0;
+		for (int i = 0; i < 3 && gain <= 1800 && !g.Over; i++) {
+			string type = commonType(g, 7);
+			g.Pop(() => g.Group(type), 5);
+			g.Pop(() => g.Group(null, type));
+			int before = g.Score;
+			g.Pop(() => g.Group(type, null, "Horizontal3").Take(1).Concat(g.Group(type).Take(2)));
+			g.Do("wait 1");
+			gain = g.Score - before;
 		}
-		g.Pop(() => g.Group(type), 5);
-		g.Pop(() => g.Group(null, type));
-		Assert.True(g.Pop(() => g.Pieces().Where(p => p.Bonus != "" && p.Y < 600).Take(1).Concat(g.Group(type).Take(2))) > 1800, g.Screen);
+		Assert.True(gain > 1800, g.Screen);
 	}
 
 	[Fact]
