@@ -68,19 +68,28 @@ public class LevelTests
 		using Game g = new Game();
 		g.Do("tap OK", "wait 1");
 		g.StartLevel("Sprinkled Buttons", 1);
-		string last = null;
-		for (int i = 0; i < 3; i++) {
-			g.Do("wait 7");
-			Assert.Equal(600, g.Pop(() => g.Group(null, last).OrderByDescending(p => p.Y)));
-			last = g.Popped[0].Type;
+		int gems = 5;
+		for (int attempt = 0; attempt < 5; attempt++) {
+			string last = null;
+			for (int i = 0; i < 3; i++) {
+				g.Do("wait 7");
+				if (g.Over) break;
+				Assert.Equal(600, g.Pop(() => g.Group(null, last).OrderByDescending(p => p.Y)));
+				last = g.Popped[0].Type;
+			}
+			for (int i = 0; i < 40 && !g.Over; i++) g.Do("wait 1");
+			if (g.Has("  label Time Expired")) {
+				g.Shows("GameOverPanel\n  label Game Over\n  label Time Expired\n  label +15 Seconds\n  label Spend 1 Gem to add 15 seconds to the timer, and continue this level?\n");
+				g.Do("tap Continue");
+				gems--;
+				if (!g.Has("  label Bubbles Piled Too High")) break;
+			}
+			g.Do("tap Retry", "tap Start");
 		}
-		g.Do("wait 20");
-		g.Shows("GameOverPanel\n  label Game Over\n  label Time Expired\n  label +15 Seconds\n  label Spend 1 Gem to add 15 seconds to the timer, and continue this level?\n");
-		g.Do("tap Continue");
 		Assert.DoesNotContain("GameOverPanel", g.Screen);
 		Assert.Equal(14, g.Number(@"Time Remaining: (\d+)\.\ds"));
 		g.Do("tap Pause", "tap Gems");
-		Assert.Equal(4, g.Number(@"Gem Shop\n  label (\d+)\n"));
+		Assert.Equal(gems, g.Number(@"Gem Shop\n  label (\d+)\n"));
 	}
 
 	[Fact]

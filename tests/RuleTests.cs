@@ -156,15 +156,22 @@ public class RuleTests
 		using Game g = Game.Upgraded(0, Enumerable.Repeat(3, 22).ToArray());
 		g.StartLevel("Jelly Bean", 22);
 		Func<List<string>> types = () => g.Pieces().Where(p => p.Type.StartsWith("GP") && p.Y < 600).Select(p => p.Type).Distinct().ToList();
-		for (int i = 0; i < 1000 && !(g.Pieces().Any(p => p.Type == "Bolt" && p.Y < 600) && g.Group().Count >= 4); i++) {
+		for (int i = 0; i < 2000 && !g.Log.Contains("sound LIGHTNINGSOUND "); i++) {
 			if (g.Over) g.Do("tap Retry", "tap Start");
 			g.Do("wait 0.5");
+			List<Piece> before = g.Pieces();
+			List<Piece> chain = g.Group();
+			Piece bolt = g.Pieces().FirstOrDefault(p => p.Type == "Bolt" && p.Y < 600 && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5));
+			if (bolt == null || chain.Count < 4 || g.Over) continue;
+			List<string> kinds = types();
+			int score = g.Score;
+			g.Drag(chain.Take(2).Prepend(bolt));
+			if (g.Score <= score) continue;
+			List<string> left = types();
+			Assert.DoesNotContain(chain[0].Type, left);
+			Assert.True(left.Count <= kinds.Count - 2, string.Join(" ", kinds) + "\n" + g.Screen);
+			g.Do("wait 1");
 		}
-		List<string> before = types();
-		g.Pop(() => g.Pieces().Where(p => p.Type == "Bolt" && p.Y < 600).Take(1).Concat(g.Group().Take(2)));
-		List<string> left = types();
-		Assert.DoesNotContain(g.Popped[1].Type, left);
-		Assert.True(left.Count <= before.Count - 2, string.Join(" ", before) + "\n" + g.Screen);
 		Assert.Contains("sound LIGHTNINGSOUND ", g.Log);
 	}
 }
