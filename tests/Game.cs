@@ -123,7 +123,7 @@ public sealed class Game : IDisposable
 	{
 		List<Piece> before = Pieces();
 		Do("wait 0.1");
-		var groups = Pieces().Where(p => p.Type.StartsWith("GP") && p.Y < 600 && p.Bonus == bonus && p.Type != except && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5)).GroupBy(p => p.Type);
+		var groups = Pieces().Where(p => (type == null ? p.Type.StartsWith("GP") : p.Type == type) && p.Y < 600 && p.Bonus == bonus && p.Type != except && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5)).GroupBy(p => p.Type);
 		var group = type == null ? groups.OrderByDescending(g => g.Count()).FirstOrDefault() : groups.FirstOrDefault(g => g.Key == type);
 		return group == null ? new List<Piece>() : group.OrderBy(p => p.Y).ToList();
 	}

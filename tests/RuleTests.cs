@@ -159,9 +159,8 @@ public class RuleTests
 		for (int i = 0; i < 2000 && !g.Log.Contains("sound LIGHTNINGSOUND "); i++) {
 			if (g.Over) g.Do("tap Retry", "tap Start");
 			g.Do("wait 0.5");
-			List<Piece> before = g.Pieces();
 			List<Piece> chain = g.Group();
-			Piece bolt = g.Pieces().FirstOrDefault(p => p.Type == "Bolt" && p.Y < 600 && before.Any(q => q.Type == p.Type && Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y) < 5));
+			Piece bolt = g.Group("Bolt").FirstOrDefault();
 			if (bolt == null || chain.Count < 4 || g.Over) continue;
 			List<string> kinds = types();
 			int score = g.Score;
