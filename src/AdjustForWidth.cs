@@ -18,6 +18,10 @@ public class AdjustForWidth : MonoBehaviour {
         onMainCameraResize();
     }
 
+    private void OnDestroy() {
+        PBInfo.onMainCameraResize -= onMainCameraResize;
+    }
+
     private void onMainCameraResize() {
         if (PBInfo.NGUIScreenSize.x < triggerWidth) {
             trans.localPosition = updatedLocalPosition;

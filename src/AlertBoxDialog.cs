@@ -58,7 +58,7 @@ public class AlertBoxDialog : MonoBehaviour {
 			if (string.IsNullOrEmpty(captions[i])) continue;
 			GameObject button = addChild(go, captions[i]);
 			button.transform.localPosition = new Vector3(i * 200f - 100f, -150f, 0f);
-			button.AddComponent<BoxCollider>();
+			button.AddComponent<BoxCollider>().size = new Vector3(180f, 60f, 1f);
 			int index = i;
 			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => dialog.tapped(index)));
 			addLabel(button, "Label", captions[i], 0f);

@@ -114,6 +114,10 @@ public class BonusMultiplier : MonoBehaviour {
         PBInfo.onMainCameraResize += onMainCameraResize;
     }
 
+    void OnDestroy() {
+        PBInfo.onMainCameraResize -= onMainCameraResize;
+    }
+
     private void onMainCameraResize() {
         Debug.Log("BonusMult - On Resize");
     }

@@ -397,6 +397,10 @@ public class CBDManager : MonoBehaviour
 		showTitlePanel();
 		
 }
+	void OnDestroy() {
+		GameGlobal.OnRemoveAdsPurchased -= onRemoveAdsPurchased;
+		PBInfo.onMainCameraResize -= onMainCameraResize;
+	}
 	void onMainCameraResize() {
 	}
 	void onRemoveAdsPurchased() {
@@ -725,9 +729,18 @@ public class CBDManager : MonoBehaviour
 			if (heartsLeft <= 0) {
 				moveToNextZone = true;
 			} else {
-				string h = string.Format("You need {0} more heart{1} to unlock the next zone. You can replay levels you've already completed to try and earn more hearts, or use {2} gems to unlock the zone now.", heartsLeft, heartsLeft > 1 ? "s" : string.Empty, Constants.gemsNeededPerHeartPerZone[CurrentZone+1] * heartsLeft);
+				int gemsNeeded = Constants.gemsNeededPerHeartPerZone[CurrentZone+1] * heartsLeft;
+				string h = string.Format("You need {0} more heart{1} to unlock the next zone. You can replay levels you've already completed to try and earn more hearts, or use {2} gems to unlock the zone now.", heartsLeft, heartsLeft > 1 ? "s" : string.Empty, gemsNeeded);
 				showZoneSelectPanel(false);
-				AlertBoxDialog.ShowAlertBox("Not Enough Hearts", h, "Spend Gems", "Maybe Later");
+				AlertBoxDialog.ShowAlertBox("Not Enough Hearts", h, "Spend Gems", "Maybe Later", result => {
+					if (result != 0) return;
+					if (GetGemCount() < gemsNeeded) {
+						ShowBuyGemPanel();
+						return;
+					}
+					AddGemCount(-gemsNeeded);
+					unlockNextZone(nextZone);
+				});
 				return false;
 			}
 		}

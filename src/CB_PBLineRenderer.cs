@@ -64,7 +64,7 @@ public class CB_PBLineRenderer : MonoBehaviour {
     }
 
     void Awake() {
-        if (wrapSize == 0) {
+        if (myWrapSize == 0) {
             myWrapSize = wrapSize = .25f;
         }
         
@@ -141,7 +141,7 @@ public class CB_PBLineRenderer : MonoBehaviour {
             lastLineWidth = lineWidth;
         }
 
-        if (_lineStart != lastLineStart || _lineEnd != lastLineEnd || _wrapSize != lastWrapSize) {
+        if (_lineStart != lastLineStart || _lineEnd != lastLineEnd || _wrapSize != lastWrapSize || _zDepth != position.z) {
             position = new Vector3(_lineStart.x, _lineStart.y, zDepth);
             lastLineStart = _lineStart;
             lastLineEnd = _lineEnd;

@@ -21,7 +21,8 @@ public class ClosestObjectInFront : MonoBehaviour {
 			{
 				Debug.Log ("Hit " + hit.collider.name );
 				UIPanel panel = hit.collider.gameObject.GetComponentInParent<UIPanel>();
-				Debug.Log ("Parent Panel: " + panel.name );
+				if( panel != null )
+					Debug.Log ("Parent Panel: " + panel.name );
 			}
 			else
 				Debug.Log ("Nothing...");

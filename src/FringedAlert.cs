@@ -49,7 +49,7 @@ public class FringedAlert : MonoBehaviour {
     }
 
     private void OnEnable() {
-        closeButton.isEnabled = !(onCloseTapped == null);
+        if (closeButton != null) closeButton.isEnabled = !(onCloseTapped == null);
         onScreen = true;
         activeAlert = gameObject;
     }

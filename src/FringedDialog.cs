@@ -72,7 +72,7 @@ public class FringedDialog : MonoBehaviour {
 
     private void OnEnable()
     {
-        closeButton.isEnabled = !(onCloseTapped == null);
+        if (closeButton != null) closeButton.isEnabled = !(onCloseTapped == null);
         onScreen = true;
         activeDialog = this.gameObject;
     }

@@ -145,7 +145,12 @@ public class GameCenterManager : MonoBehaviour{
 			isSignedIn = true;
 		else {
 			isSignedIn = false;
+			Dictionary<string, long> localRanks = new Dictionary<string, long>(LeaderboardRanks);
 			LoadSavedLeaderboardRanks();
+			foreach ( KeyValuePair<string, long> localRank in localRanks ){
+				if ( !LeaderboardRanks.ContainsKey(localRank.Key) )
+					LeaderboardRanks[localRank.Key] = localRank.Value;
+			}
 			LeaderboardRanksUpdated = true;
 			AuthenticateUser ();
 			notifyLeaderboardRankUpdated();
@@ -174,7 +179,7 @@ public class GameCenterManager : MonoBehaviour{
 						}
 						
 					}
-					
+					GetAllLeaderboardRankings();
 					
 				}
 				else
@@ -399,14 +404,15 @@ public class GameCenterManager : MonoBehaviour{
 			
 			// can we send achievement packets at this time?
 			if ( qAchievement.frameCounter == 0 ){
-				qAchievement.frameCounter++;
+				qAchievement.frameCounter = -1;
 				((PlayGamesPlatform)Social.Active).IncrementAchievement(GameGlobal.GPlayAchievements[qAchievement.achievementID], qAchievement.incrememntValue, (bool result) => {
-					if ( achievementsToReport.Count > 0 ){
-						GPQueuedAchievement qAchievementB = achievementsToReport[0];
-						achievementsToReport.Remove(qAchievementB);
+					if ( result ){
+						achievementsToReport.Remove(qAchievement);
+					} else {
+						qAchievement.frameCounter = 1;
 					}
 				});
-			} else {
+			} else if ( qAchievement.frameCounter > 0 ){
 				qAchievement.frameCounter++;
 				if ( qAchievement.frameCounter > 60 )
 					qAchievement.frameCounter = 0;

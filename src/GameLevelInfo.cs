@@ -88,7 +88,7 @@ public class GameLevelInfo {
 	
 	static public GameLevelInfo GetLevelInfo(int level)
 	{	
-		int targetLevel = Mathf.Max(89, level);
+		int targetLevel = Mathf.Min(89, level);
 		if (targetLevel > CBDManager.HighestLevel){
 			CBDManager.HighestLevel = targetLevel;
 			CBDManager.SaveGameData();
@@ -107,7 +107,7 @@ public class GameLevelInfo {
 		while (minZoneToUnlock < Constants.zoneCount && (CBDManager.HeartsForLevel(minZoneToUnlock * Constants.levelsPerZone)>=0)){
 			++minZoneToUnlock;
 		}
-		if (minZoneToUnlock > Constants.zoneCount)
+		if (minZoneToUnlock >= Constants.zoneCount)
 			return -1;
 		return minZoneToUnlock;
 	}
@@ -150,7 +150,7 @@ public class GameLevelInfo {
 	private float tryConvertToFloat(string s){
 		float retVal = 0;
 		try{
-			retVal = Convert.ToSingle (s);
+			retVal = Convert.ToSingle (s, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		catch (System.Exception e){
 			Debug.Log("Error converting " + s + " -- " + e.Message);			
@@ -191,6 +191,7 @@ public class GameLevelInfo {
 	
 	public GameLevelInfo Copy() {
 		return new GameLevelInfo() {
+			targetLevel = this.targetLevel,
 			dessertTypeMax = this.dessertTypeMax,
 			initialDropVelocity = (float[]) this.initialDropVelocity.Clone(),
 			dessertSpawnDelay = this.dessertSpawnDelay,
@@ -201,7 +202,12 @@ public class GameLevelInfo {
 			spawnGridSize = (Vector2[]) this.spawnGridSize.Clone(),
 			initialBubbleCount = this.initialBubbleCount,
 			levelCountDownGoal = this.levelCountDownGoal,
-			levelType = this.levelType
+			levelType = this.levelType,
+			maxStarCount = this.maxStarCount,
+			starInitialDelay = this.starInitialDelay,
+			starRepeatDelay = this.starRepeatDelay,
+			minBubbleCount = this.minBubbleCount,
+			matchBubbleFactor = this.matchBubbleFactor
 		};
 	}
 }

@@ -90,7 +90,7 @@ public class JellyBounce : MonoBehaviour {
 	}
 
     private void invertDontBounceList() {
-		Vector3 scale = Vector3.one * 1.1f;
+		Vector3 scale = new Vector3(originalSize.x / trans.localScale.x, originalSize.y / trans.localScale.y, originalSize.z / trans.localScale.z);
         foreach (Transform t in dontBounceList) {
             t.localScale = scale;
         }

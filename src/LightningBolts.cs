@@ -110,6 +110,7 @@ public class LightningBolts : MonoBehaviour {
         while (totalTime > 0) {
             while (frameDelay > 0) {
                 yield return null;
+                if (bolt == null) yield break;
                 frameDelay--;
                 totalTime -= Time.deltaTime;
             }

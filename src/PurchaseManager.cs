@@ -173,12 +173,12 @@ public class PurchaseManager : MonoBehaviour {
 
         alreadyOwned = false;
         
-        if ( pfe.Reason == Unibill.PurchaseFailureReason.PurchaseCancelled ) {
+        if ( pfe.Reason == Unibill.PurchaseFailureReason.ProductAlreadyOwned ) {
             
             msg = "Item already purchased";
             alreadyOwned = true;
 
-        } else {
+        } else if ( pfe.Reason == Unibill.PurchaseFailureReason.PurchaseCancelled ) {
             msg = "Purchase Cancelled";
         }
         
@@ -306,7 +306,7 @@ public class PurchaseManager : MonoBehaviour {
             }
         }
 
-        if ( onPurchaseSuccess != null ) {
+        if ( success && onPurchaseSuccess != null ) {
             onPurchaseSuccess(productID);
         }
     }

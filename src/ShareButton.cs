@@ -11,6 +11,7 @@ public class ShareButton : MonoBehaviour {
 
     UIButton shareButton;
     UISprite shareSprite;
+    IEnumerator shareTimeout;
     
 	// Use this for initialization
 	void Start () {
@@ -46,12 +47,12 @@ public class ShareButton : MonoBehaviour {
                 if (shareSprite != null) {
                     shareSprite.enabled = false;
                 }
-                shareButton.enabled = false;
+                if (shareButton != null) shareButton.enabled = false;
                 
                 /* Capture a screenshot with the default settings */
                 PBInfo.Instance.StartCoroutine(delayShareScreenShot());
 
-                PBInfo.Instance.StartCoroutine(timeout(5));
+                PBInfo.Instance.StartCoroutine(shareTimeout = timeout(5));
 
                 if (hideButtonOnShare) {
                     gameObject.SetActive(false);
@@ -85,8 +86,8 @@ public class ShareButton : MonoBehaviour {
 
     public void shareComplete(bool result) {
 
-        if (!isSharing) {
-            StopCoroutine("timeout");
+        if (isSharing) {
+            PBInfo.Instance.StopCoroutine(shareTimeout);
         }
 
         Debug.Log("Share complete: " + result );
@@ -106,7 +107,7 @@ public class ShareButton : MonoBehaviour {
             panelToHide.alpha = 1;
         }
 
-        shareButton.enabled = true;
+        if (shareButton != null) shareButton.enabled = true;
         if (shareSprite != null) {
             shareSprite.enabled = true;
         }

@@ -115,7 +115,7 @@ public class SpawnGamePieces : MonoBehaviour {
 		minY = (int)(bb.yMin + spawnCenter.y);
 		spawnCellsWide = Mathf.Max((int)levelInfo.spawnGridSize[0].x, 1);
 		spawnCellsTall = Mathf.Max((int)levelInfo.spawnGridSize[0].y, 1);
-		spawnCellWidth = bb.width / (spawnCellsWide - 1);
+		spawnCellWidth = bb.width / Mathf.Max(spawnCellsWide - 1, 1);
 		spawnCellHeight = bb.height / spawnCellsTall;
 		lastSpawnCellX = Random.Range(0, spawnCellsWide);
 		bubbleSizes = levelInfo.bubbleSizes;
@@ -153,8 +153,8 @@ public class SpawnGamePieces : MonoBehaviour {
 				}
 				DessertAdd(go);
 				nextPosition.x += newLength + Random.Range(3, 8);
-				if (nextPosition.x > bb.xMax) {
-					nextPosition.x = bb.xMin;
+				if (nextPosition.x > bb.xMax + spawnCenter.x) {
+					nextPosition.x = minX;
 					nextPosition.y += biggest + Random.Range(3, 8);
 				}
 				if (CBDManager.GameMode != GAMEMODE.tutorial) {
@@ -224,9 +224,9 @@ public class SpawnGamePieces : MonoBehaviour {
 					if (!kinematicState) {
 						if (count < gamePieceVelocities.Count) go.rigidbody2D.velocity = gamePieceVelocities[count];
 					}
+					count++;
 				}
 			}
-			count++;
 		}
 	}
 
@@ -396,8 +396,7 @@ public class SpawnGamePieces : MonoBehaviour {
 	}
 
 	void AddSuperStars(GameObject parent, float distance) {
-		GameObject holder = new GameObject("StarHolder");
-		holder = NGUITools.AddChild(parent, holder);
+		GameObject holder = NGUITools.AddChild(parent);
 		holder.name = "StarHolder";
 		UIWidget widget = parent.GetComponent<UIWidget>();
 		if (widget != null) holder.transform.localScale = new Vector3(widget.localSize.x, widget.localSize.x, widget.localSize.x);
@@ -424,8 +423,7 @@ public class SpawnGamePieces : MonoBehaviour {
 		}				
 	}	
 	public void AddThreeStars(GameObject parent, Vector3 direction) {
-		GameObject holder = new GameObject("StarHolder");
-		holder = NGUITools.AddChild(parent, holder);
+		GameObject holder = NGUITools.AddChild(parent);
 		holder.name = "StarHolder";
 		UIWidget widget = parent.GetComponent<UIWidget>();
 		if (widget != null) holder.transform.localScale = new Vector3(widget.localSize.x, widget.localSize.x, widget.localSize.x);

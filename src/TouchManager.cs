@@ -89,6 +89,11 @@ public class TouchManager : MonoBehaviour
 		onMainCameraResize();
 	}
 
+	private void OnDestroy()
+	{
+		PBInfo.onMainCameraResize -= onMainCameraResize;
+	}
+
 	private void onMainCameraResize()
 	{
 		var adjustRatio = Camera.main.pixelWidth / PBInfo.NGUIScreenSize.x;

@@ -21,7 +21,7 @@ public class WarningWobble : MonoBehaviour {
 		{
 			zWobbleTime += wobbleSpeed * Time.deltaTime;
 			
-			this.transform.eulerAngles = new Vector3( this.transform.rotation.x, this.transform.rotation.y, wobbleAmount * Mathf.Sin(zWobbleTime) );
+			this.transform.eulerAngles = new Vector3( this.transform.eulerAngles.x, this.transform.eulerAngles.y, wobbleAmount * Mathf.Sin(zWobbleTime) );
 		}
 	}
 }

@@ -23,7 +23,7 @@ public class YWobble : MonoBehaviour {
 		{
 			yWobbleTime += yWobbleSpeed * Time.deltaTime;
 			
-			transform.eulerAngles = new Vector3( transform.rotation.x, yWobble * Mathf.Sin(yWobbleTime), transform.rotation.z ) ;
+			transform.eulerAngles = new Vector3( transform.eulerAngles.x, yWobble * Mathf.Sin(yWobbleTime), transform.eulerAngles.z ) ;
 		}
 	}
 }

@@ -16,6 +16,8 @@ public class setButtonColors : MonoBehaviour {
 	public bool disabledForceGray = true;
 	
 	void Start () {
+		hoverColorScale    = Mathf.Clamp01(hoverColorScale);
+		pressedColorScale  = Mathf.Clamp01(pressedColorScale);
 		this.button = this.GetComponentInChildren<UIButton>();
 		if( this.button == null )
 			this.enabled = false;
@@ -29,9 +31,6 @@ public class setButtonColors : MonoBehaviour {
 			else
 				this.enabled = false;
 		}
-		
-		hoverColorScale    = Mathf.Clamp01(hoverColorScale);
-		pressedColorScale  = Mathf.Clamp01(pressedColorScale);
 	}
 
 

@@ -16,7 +16,9 @@ public class toggleAlpha : MonoBehaviour {
 			this.ta = this.gameObject.AddComponent<TweenAlpha>();
 
 		this.widget = this.gameObject.GetComponent<UIWidget>();
-		this.parentToggle = this.gameObject.GetComponent<UIToggle>() ?? this.gameObject.GetComponentInParent<UIToggle>();
+		this.parentToggle = this.gameObject.GetComponent<UIToggle>();
+		if( this.parentToggle == null )
+			this.parentToggle = this.gameObject.GetComponentInParent<UIToggle>();
 		this.ta.from = this.onAlpha;
 		this.ta.to = this.offAlpha;
 		this.ta.duration = 0.2f;

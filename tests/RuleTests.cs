@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,11 @@ public class RuleTests
 		Vector2 grid = Assert.Single(info.spawnGridSize);
 		Assert.Equal((8f, 2f), (grid.x, grid.y));
 		Assert.Equal((2, 10, 14, 12, 1f), (info.maxStarCount, info.starInitialDelay, info.starRepeatDelay, info.minBubbleCount, info.matchBubbleFactor));
+		GameLevelInfo copy = info.Copy();
+		Assert.Equal((16, 2, 10, 14, 12, 1f), (copy.targetLevel, copy.maxStarCount, copy.starInitialDelay, copy.starRepeatDelay, copy.minBubbleCount, copy.matchBubbleFactor));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Assert.Equal(1.42f, new GameLevelInfo(LevelDetailManager.InfoForLevel(16)).dessertSpawnDelay);
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		GameLevelInfo shortInfo = new GameLevelInfo("4,2500,MoveLimit,7,1.25");
 		Assert.Equal((-1, 3000, GameLevelType.Timer, 5, 1.5f), (shortInfo.targetLevel, shortInfo.minTargetScore, shortInfo.levelType, shortInfo.levelCountDownGoal, shortInfo.dessertSpawnDelay));
 	}
@@ -62,7 +68,7 @@ public class RuleTests
 	[InlineData(2)]
 	public void WinningAZonesLastLevelUnlocksTheNextZoneOnlyWithEnoughHearts(int hearts)
 	{
-		using Game g = Game.Upgraded(0, Enumerable.Repeat(hearts, 14).Append(0).ToArray());
+		using Game g = Game.Upgraded(30, Enumerable.Repeat(hearts, 14).Append(0).ToArray());
 		g.StartLevel("Sprinkled Buttons", 15);
 		g.Play();
 		int total = 14 * hearts + Math.Min(g.Score / 3400, 3);
@@ -72,6 +78,10 @@ public class RuleTests
 			int left = 20 - total;
 			g.Shows("alert\n  label Not Enough Hearts\n  label You need " + left + " more heart" + (left > 1 ? "s" : "") + " to unlock the next zone.");
 			g.Shows("or use " + 3 * left + " gems to unlock the zone now.\n");
+			g.Do("tap Spend Gems", "wait 5");
+			g.Shows("  label Congratulations! / You've unlocked the Jelly Bean Zone\n");
+			g.Do("tap Continue", "tap Back");
+			Assert.Equal(30 + 3 - 1 + total - 14 * hearts - 3 * left, g.Gems());
 		} else {
 			g.Shows("  label Congratulations! / You've unlocked the Jelly Bean Zone\n");
 			g.Do("tap Continue");

@@ -40,7 +40,7 @@ public class TitleTests
 		g.Shows("BuyGemPanel\n  label Gem Shop\n  label 5\n");
 		foreach (string gems in new[] { "10 Gems", "100 Gems" }) {
 			g.Do("tap " + gems);
-			g.Shows("alert\n  label Purchase Cancelled\n  label Unable to complete purchase at this time. Please try again later.\n");
+			g.Shows("alert\n  label Purchase Failed\n  label Unable to complete purchase at this time. Please try again later.\n");
 			g.Do("tap OK");
 			g.Shows("  label Gem Shop\n  label 5\n");
 		}
@@ -136,13 +136,14 @@ public class TitleTests
 	public void ShareSavesAScreenshotAndSharesIt()
 	{
 		using Game g = new Game();
-		g.Do("tap OK", "wait 1", "tap Share", "wait 1", "tap Settings", "tap Share on Facebook");
+		g.Do("tap OK", "wait 1", "tap Share", "wait 4.5", "tap Share", "wait 1", "tap Settings", "tap Share on Facebook");
 		string shot = Path.Combine(g.Dir, "screenshot.png");
 		Assert.True(File.Exists(shot));
 		string log = g.Quit();
 		Assert.Contains("Share: Re:Candy Bubble Drop | Check out my 'Candy Bubble Drop' score", log);
 		Assert.Contains(" | " + shot, log);
-		Assert.Contains("Event: ShareComplete", log);
+		Assert.Equal(2, log.Split('\n').Count(l => l == "Share complete: True"));
+		Assert.DoesNotContain("Share complete: False", log);
 		Assert.Contains("Share on Facebook: https://play.google.com/store/apps/details?id=com.yourcompany.candybubbledrop | Check out this fun game", log);
 	}
 
@@ -153,7 +154,7 @@ public class TitleTests
 		g.Do("wait 4");
 		g.Shows("alert\n  label Special Offer!\n  label Claim 20 bonus gems by purchasing the 'Remove Ads' upgrade. Get more screen space for your game play! Get rid of the distraction, and get 20 extra gems!\n  button Buy Now\n  button Maybe Later\n");
 		g.Do("tap Buy Now");
-		g.Shows("alert\n  label Purchase Cancelled\n");
+		g.Shows("alert\n  label Purchase Failed\n");
 		g.Do("tap OK", "wait 6");
 		Assert.DoesNotContain("alert", g.Screen);
 		g.Shows("  button Remove Ads\n");

@@ -8,8 +8,15 @@ public static class NGUITools {
 		set { PlayerPrefs.SetFloat("Sound", value); }
 	}
 
+	public static GameObject AddChild(GameObject parent) {
+		return attach(parent, new GameObject());
+	}
+
 	public static GameObject AddChild(GameObject parent, GameObject prefab) {
-		GameObject go = GameObject.Instantiate(prefab) as GameObject;
+		return attach(parent, GameObject.Instantiate(prefab) as GameObject);
+	}
+
+	static GameObject attach(GameObject parent, GameObject go) {
 		if (go != null && parent != null) {
 			Transform t = go.transform;
 			t.parent = parent.transform;

@@ -66,7 +66,7 @@ public static class Unibiller {
 }
 
 namespace Unibill {
-	public enum PurchaseFailureReason { PurchaseCancelled, PaymentNotMade }
+	public enum PurchaseFailureReason { PurchaseCancelled, PaymentNotMade, ProductAlreadyOwned }
 
 	public class PurchaseEvent {
 		public PurchasableItem PurchasedItem { get; private set; }
