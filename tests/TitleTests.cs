@@ -142,6 +142,7 @@ public class TitleTests
 		string log = g.Quit();
 		Assert.Contains("Share: Re:Candy Bubble Drop | Check out my 'Candy Bubble Drop' score", log);
 		Assert.Contains(" | " + shot, log);
+		Assert.Contains("Event: ShareComplete", log);
 		Assert.Equal(2, log.Split('\n').Count(l => l == "Share complete: True"));
 		Assert.DoesNotContain("Share complete: False", log);
 		Assert.Contains("Share on Facebook: https://play.google.com/store/apps/details?id=com.yourcompany.candybubbledrop | Check out this fun game", log);
