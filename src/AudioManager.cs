@@ -17,10 +17,6 @@ public class AudioManager : MonoBehaviour {
 		PlaySFX((int)sfx, volume, delay, pitch);
 	}
 
-	public static void PlaySFX_int(int index, float volume) {
-		PlaySFX(index, volume, 0f, 1f);
-	}
-
 	public static void PlaySFX(int index, float volume, float delay, float pitch) {
 		if (!MuteAudio && instance != null) {
 			instance.StartCoroutine(instance.playSFX(index, volume, delay, pitch));

@@ -316,7 +316,7 @@ public class GameGlobal : MonoBehaviour {
 		
 		foreach( UIToggle toggle in audioToggleButtons ){
 			if ( UICamera.IsPressed(toggle.gameObject)){
-				AudioManager.PlaySFX_int(0, 0.25f);
+				AudioManager.PlaySFX(SFX.CLICK, 0.25f);
 			}
 		}
 		

@@ -65,10 +65,10 @@ public class GemCountAnimated : MonoBehaviour {
             if (dingTimer < 0 && !skipDingThrottle) {
                 if (!NoGemSound) {
                     if (gemDelta > 0) {
-                        AudioManager.PlaySFX((int)SFX.BUYGEMS, 1f, 0, 1);
+                        AudioManager.PlaySFX(SFX.BUYGEMS, 1f, 0, 1);
                     }
                     else if (gemDelta < 0) {
-                        AudioManager.PlaySFX((int)SFX.SPENDGEMS, 1f, 0, 1);
+                        AudioManager.PlaySFX(SFX.SPENDGEMS, 1f, 0, 1);
                     }
                 }
                 NoGemSound = false;

@@ -162,7 +162,7 @@ public class InfoPanel : MonoBehaviour
 
                 if (currentLimit <= colorDivisor && (int)currentLimit != lastIntTime)
                 {
-                    AudioManager.PlaySFX(18, .75f, 0f, 1f);
+                    AudioManager.PlaySFX(SFX.TIMEDING, .75f, 0f, 1f);
                     lastIntTime = (int)currentLimit;
                 }
 

@@ -35,7 +35,7 @@ public class LevelStartPanel : MonoBehaviour
 
             if (earnedZone)
             {
-                GameCenterManager.ReportAchievementsProgress(zoneIndex + 3, 100f, false);
+                GameCenterManager.ReportAchievementsProgress((int)Achievements.zone1 + zoneIndex, 100f, false);
             }
             else
             {
@@ -72,7 +72,7 @@ public class LevelStartPanel : MonoBehaviour
         limitLabel.text = string.Format(CBDManager.LimitInfo[(int)CBDManager.CurrentLevelInfo.levelType], CBDManager.CurrentLevelInfo.levelCountDownGoal);
         levelTypeSprite.spriteName = GameOverPanel.OverlayNames[(int)CBDManager.CurrentLevelInfo.levelType];
         levelTypeSprite.gameObject.SetActive(false);
-        AudioManager.PlaySFX(14, 1f, 0f, 1f);
+        AudioManager.PlaySFX(SFX.STARTSOUND, 1f, 0f, 1f);
 
         if (CBDManager.GetHighestLevel() >= 9)
         {
@@ -101,7 +101,7 @@ public class LevelStartPanel : MonoBehaviour
     {
         gameObject.SetActive(false);
         CBDManager.ShowLevelSelectPanel();
-        AudioManager.PlaySFX(1, 1f, 0f, 1f);
+        AudioManager.PlaySFX(SFX.CONFIRM, 1f, 0f, 1f);
     }
 
     public void startLevel()
@@ -110,7 +110,7 @@ public class LevelStartPanel : MonoBehaviour
         {
             gameObject.SetActive(false);
             CBDManager.LevelStopped = false;
-            AudioManager.PlaySFX(1, 1f, 0f, 1f);
+            AudioManager.PlaySFX(SFX.CONFIRM, 1f, 0f, 1f);
             PBInfo.LogEvent("LevelStart", "L" + CBDManager.GetCurrentLevel(0).ToString("D4"));
             levelTypeSprite.gameObject.SetActive(true);
         }

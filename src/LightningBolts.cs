@@ -121,7 +121,7 @@ public class LightningBolts : MonoBehaviour {
                 s.y *= -1;
                 bolt.transform.localScale = s;
                 if (UnityEngine.Random.value < .25f) {
-                    AudioManager.PlaySFX((int)SFX.LIGHTNINGSOUND, 1f, 0f, 1f);
+                    AudioManager.PlaySFX(SFX.LIGHTNINGSOUND, 1f, 0f, 1f);
                 }
             }
             frameDelay--;

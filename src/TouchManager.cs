@@ -150,7 +150,7 @@ public class TouchManager : MonoBehaviour
 		overlapCircles.Clear();
 
 		if (playSound)
-			AudioManager.PlaySFX(7, 1, 0, 1);
+			AudioManager.PlaySFX(SFX.LINECANCELLED, 1, 0, 1);
 
 		if (TouchDidEnd != null)
 			TouchDidEnd(gameObject, playSound.ToString());
@@ -236,7 +236,7 @@ public class TouchManager : MonoBehaviour
 				AddCircle(touchedObject);
 				SetYRotation(touchedObjects);
 				resetJellyWobble(touchedObjects);
-				AudioManager.PlaySFX(8, 1, 0, .75f);
+				AudioManager.PlaySFX(SFX.CONNECTEDDESSERT, 1, 0, .75f);
 				
 				createParticleEffect(touchedObject.transform, touchParticleEffect);
 			}
@@ -283,7 +283,7 @@ public class TouchManager : MonoBehaviour
 							return;
 						}
 						
-						if (piece.pieceType == firstPieceType || (int) piece.pieceType >= 10 || (int) firstPieceType >= 10 )	
+						if (piece.pieceType == firstPieceType || piece.pieceType >= PieceType.Star || firstPieceType >= PieceType.Star )	
 						{
 							CB_PBLineRenderer newLine = touchLines[touchLines.Count - 1];
 							if (newLine != null)
@@ -296,12 +296,12 @@ public class TouchManager : MonoBehaviour
 								AddCircle(touchedObject);
 								SetYRotation(touchedObjects);
 								
-								if ((int) firstPieceType >= 10)
+								if (firstPieceType >= PieceType.Star)
 								{
 									firstPieceType = piece.pieceType; 
 								}
 								
-								AudioManager.PlaySFX(8, 1, 0, .75f + (touchedObjects.Count) / 10f);
+								AudioManager.PlaySFX(SFX.CONNECTEDDESSERT, 1, 0, .75f + (touchedObjects.Count) / 10f);
 								resetJellyWobble(touchedObjects);
 								createParticleEffect(touchedObject.transform, touchParticleEffect);
 							}
@@ -363,11 +363,11 @@ public class TouchManager : MonoBehaviour
 				if (touchedObjects.Count > 3)
 					CBDManager.AddFloatyText(touchedObjects);
 				
-				if (firstPieceType == lastPieceType && (int) lastPieceType != 0)
+				if (firstPieceType == lastPieceType && lastPieceType != PieceType.Empty)
 				{
 					CBDManager.BonusMultiplierValue++;
 					BonusMultiplier.instance.UpdateMultiplier(firstPieceType);
-					AudioManager.PlaySFX(9, 1, 0, 1);
+					AudioManager.PlaySFX(SFX.BOOSTMULTIPLIER, 1, 0, 1);
 				}
 			}
 			
@@ -499,7 +499,7 @@ public class TouchManager : MonoBehaviour
 				if (CBDManager.BonusMultiplierValue > 1)
 				{
 					BonusMultiplier.ResetMultiplier(false);
-					AudioManager.PlaySFX(10, 1, 0, 1);
+					AudioManager.PlaySFX(SFX.LOSEMULTIPLIER, 1, 0, 1);
 				}
 					
 				lastPieceType = firstPieceType;
@@ -581,7 +581,7 @@ public class TouchManager : MonoBehaviour
 
 		CBDManager.AddScore(100 * explodeCount, target.transform);
 		InfoPanel.GamePieceExploded();
-		AudioManager.PlaySFX(11, 1, 0, 1 + (explodeCount) / 50f);
+		AudioManager.PlaySFX(SFX.COLLECTDESSERT, 1, 0, 1 + (explodeCount) / 50f);
 		
 		if (BubbleDidBurst != null)
 			BubbleDidBurst(target, explodeCount.ToString());
@@ -644,7 +644,7 @@ public class TouchManager : MonoBehaviour
 			dm.targetLayerMask = (1 << parent.layer); 
 		}
 		
-		AudioManager.PlaySFX(12, 1, 0, 1);
+		AudioManager.PlaySFX(SFX.STARCOLLECT, 1, 0, 1);
 	}
 
 	private void createParticleEffect(Transform thing, Transform particleEffect)
