@@ -364,7 +364,7 @@ public class CBDManager : MonoBehaviour
 		AdManager.InterstitialDelayAdjust = 0f;
 		DebugLabel = debugLabel;
 		Time.timeScale = 1f;
-		Physics2D.gravity = Vector3.down * 9.81f * 0.05f; // falls at a reasonable rate.
+		Physics2D.gravity = Vector3.down * 9.81f * Constants.GravityScale; // falls at a reasonable rate.
 		hideAllPanels();
 		
 		loadGameData();
@@ -493,7 +493,7 @@ public class CBDManager : MonoBehaviour
 		if (result == 0) {
 			GameGlobal.RemoveAdTapped();
 		}
-		AdjustBegDelay(360);
+		AdjustBegDelay(Constants.begDelay);
 	}
 
 	void hideAllPanels() {
@@ -859,7 +859,7 @@ public class CBDManager : MonoBehaviour
 		purchaseAdBonusAwarded = ObscuredPrefs.GetBool(kBonusAwarded, false);
 		TotalRunTime = PlayerPrefs.GetFloat(kTotalRunTime, 0);
 		
-		begDelay = PlayerPrefs.GetFloat(kBegDelay, TotalRunTime + 360);
+		begDelay = PlayerPrefs.GetFloat(kBegDelay, TotalRunTime + Constants.begDelay);
 
 		strLevelHighScores = ObscuredPrefs.GetString(kLevelHighScores, "0");
 		levelHighScores = getLevelDataArray(strLevelHighScores);

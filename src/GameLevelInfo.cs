@@ -99,7 +99,7 @@ public class GameLevelInfo {
 	}
 	
 	static public int MaxLevelCount{
-		get {return 90;}
+		get {return CBDManager.MAXLEVELS;}
 	}
 
 	static public int firstLockedZone(){

@@ -45,7 +45,7 @@ public class LevelSelectPanel : MonoBehaviour
         int currentZone = CBDManager.CurrentZone;
         LevelSelectCell.spriteBaseName = "zone" + (currentZone + 1);
         levelName.text = CBDManager.GetZoneName(currentZone);
-        int baseLevelID = currentZone * 15;
+        int baseLevelID = currentZone * CBDManager.LevelsPerZone;
 
         int highestLevel = CBDManager.GetHighestLevel();
 

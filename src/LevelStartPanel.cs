@@ -20,11 +20,11 @@ public class LevelStartPanel : MonoBehaviour
     void Start()
     {
         CBDManager.SetHeartsForCurrentLevel(CBDManager.HeartsForLevel(CBDManager.GetCurrentLevel(0)));
-        for (int zoneIndex = 0; zoneIndex < 6; zoneIndex++)
+        for (int zoneIndex = 0; zoneIndex < CBDManager.ZoneCount; zoneIndex++)
         {
-            int baseLevel = zoneIndex * 15;
+            int baseLevel = zoneIndex * CBDManager.LevelsPerZone;
             bool earnedZone = true;
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < CBDManager.LevelsPerZone; i++)
             {
                 if (CBDManager.HeartsForLevel(baseLevel + i) <= 0)
                 {
@@ -74,15 +74,15 @@ public class LevelStartPanel : MonoBehaviour
         levelTypeSprite.gameObject.SetActive(false);
         AudioManager.PlaySFX(SFX.STARTSOUND, 1f, 0f, 1f);
 
-        if (CBDManager.GetHighestLevel() >= 9)
+        if (CBDManager.GetHighestLevel() >= CBDManager.INVERSION_LEVEL)
         {
-            if (CBDManager.GetCurrentLevel(0) == 9 && !CBDManager.GotBonusInverters)
+            if (CBDManager.GetCurrentLevel(0) == CBDManager.INVERSION_LEVEL && !CBDManager.GotBonusInverters)
             {
                 AlertBoxDialog.ShowAlertBox("Gravity Inverter", "You've been given three free [FFFF00]Gravity Inverters[-]. Use them if you're stuck to invert gravity, and make the bubbles float upwards\n\nYou can exchange gems for more Inverters if you use them all.", "Ok", string.Empty, null);
                 CBDManager.GotBonusInverters = true;
             }
             addInverterButton.gameObject.SetActive(true);
-            addInverterButton.isEnabled = CBDManager.InversionCount < 6;
+            addInverterButton.isEnabled = CBDManager.InversionCount < CBDManager.INVERSION_MAX;
         }
         else
         {

@@ -187,7 +187,7 @@ public class LevelWinPanel : MonoBehaviour
 			
 			int highestLevel = CBDManager.GetHighestLevel();
 			if(highestLevel == 89 && CBDManager.HeartsForLevel(highestLevel) > 0)
-				highestLevel = 90;
+				highestLevel = CBDManager.MAXLEVELS;
 			
 			GameCenterManager.ReportHighscore(highestLevel, (int)LEADERBOARDS.HighestLevel);
 		}

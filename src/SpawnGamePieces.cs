@@ -107,7 +107,7 @@ public class SpawnGamePieces : MonoBehaviour {
 
 		spawnRate = levelInfo.dessertSpawnDelay;
 		initialDropSpeed = levelInfo.initialDropVelocity;
-		Physics2D.gravity = Vector3.down * 9.81f * 0.05f;
+		Physics2D.gravity = Vector3.down * 9.81f * Constants.GravityScale;
 
 	
 		Rect bb = levelInfo.dessertDropBox[0];
@@ -179,7 +179,7 @@ public class SpawnGamePieces : MonoBehaviour {
 			}
 			
 			//enable the gravity inverter button if we've unlocked it - level 10			
-			if (CBDManager.GetHighestLevel() < 9) {
+			if (CBDManager.GetHighestLevel() < CBDManager.INVERSION_LEVEL) {
 				gravityInversionButton.gameObject.SetActive(false);
 			}
 			else {
@@ -240,7 +240,7 @@ public class SpawnGamePieces : MonoBehaviour {
 			yield return null;
 		}
 		Time.timeScale = 1.0f;
-		Physics2D.gravity = Vector3.down * 9.81f * 0.05f;
+		Physics2D.gravity = Vector3.down * 9.81f * Constants.GravityScale;
 		foreach (GameObject go in gamePieces) {
 			if (go == null) continue;
 			go.rigidbody2D.velocity = Vector2.zero;
@@ -281,12 +281,12 @@ public class SpawnGamePieces : MonoBehaviour {
 
 		//do not spawn anything if we are paused.
 		if (CBDManager.GameMode != GAMEMODE.paused && !CBDManager.LevelStopped) {
-			if (CBDManager.GetHighestLevel() >= 9) {//level 10
+			if (CBDManager.GetHighestLevel() >= CBDManager.INVERSION_LEVEL) {//level 10
 				if (gravityInversionActive > 0.0f) {
 					gravityInversionActive -= Time.deltaTime;
 					if (gravityInversionActive <= 0.0f) {
 						gravityInversionActive = -inversionDuration;
-						Physics2D.gravity = Vector3.down * 9.81f * 0.05f;
+						Physics2D.gravity = Vector3.down * 9.81f * Constants.GravityScale;
 					}
 				}
 				else if (gravityInversionActive < 0.0f) {
@@ -487,7 +487,7 @@ public class SpawnGamePieces : MonoBehaviour {
 	
 	public void invertGravityTapped() {
 		if (gravityInversionActive == 0.0f && CBDManager.InversionCount > 0) {
-			Physics2D.gravity = 2.5f * Vector3.up * 9.81f * 0.05f;
+			Physics2D.gravity = 2.5f * Vector3.up * 9.81f * Constants.GravityScale;
 			gravityInversionActive = inversionDuration;
 			gravityInversionButton.isEnabled = false;
 			CBDManager.InversionCount--;
@@ -504,7 +504,7 @@ public class SpawnGamePieces : MonoBehaviour {
 			CBDManager.AddGemCount(-1);
 			gravityInversionCountLabel.text = "x" + CBDManager.InversionCount.ToString("N0");
 			gravityInversionButton.isEnabled = CBDManager.InversionCount > 0;
-			UIButton.current.isEnabled = CBDManager.InversionCount < 6;
+			UIButton.current.isEnabled = CBDManager.InversionCount < CBDManager.INVERSION_MAX;
 		}
 		else {
 			AlertBoxDialog.ShowAlertBox("No Gems", "You need at least one gem to add one Gravity Inverter.  You can purchase gems, or go back and play an earlier level and try and earn more gems", "Maybe Later", "Buy Now", showGemPurchase);

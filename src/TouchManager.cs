@@ -372,7 +372,7 @@ public class TouchManager : MonoBehaviour
 			}
 			
 			GameObject starOrigin = null;
-			if (touchedObjects.Count >= 5)
+			if (touchedObjects.Count >= bonusStringLength)
 			{
 				starOrigin = touchedObjects[0];
 			}
@@ -579,7 +579,7 @@ public class TouchManager : MonoBehaviour
 		
 		explodeCount = Mathf.Min(explodeCount, 10);
 
-		CBDManager.AddScore(100 * explodeCount, target.transform);
+		CBDManager.AddScore(Constants.ExplodePoints * explodeCount, target.transform);
 		InfoPanel.GamePieceExploded();
 		AudioManager.PlaySFX(SFX.COLLECTDESSERT, 1, 0, 1 + (explodeCount) / 50f);
 		
@@ -602,7 +602,7 @@ public class TouchManager : MonoBehaviour
             star.tag = "LittleStar";
         }
 
-		CBDManager.AddScore(400 * stars.Count, parent.transform);
+		CBDManager.AddScore(Constants.StarPoints * stars.Count, parent.transform);
 		GamePlayPanel.StarsActive = true;
 		
 		foreach (var star in stars)

@@ -68,7 +68,7 @@ public class ZoneSelectPanel : MonoBehaviour {
 				
                 zc.zoneCollider.enabled = true;
             }
-            else if (heartsEarned < 0 && CBDManager.HeartsForLevel(currentZone * 15) == -1)
+            else if (heartsEarned < 0 && CBDManager.HeartsForLevel(currentZone * CBDManager.LevelsPerZone) == -1)
             { // Zones further ahead stay hidden
                 zc.zoneSprite.spriteName = "zone" + (currentZone + 1) + "BW";
                 zc.padlockSprite.enabled = true;
@@ -102,7 +102,7 @@ public class ZoneSelectPanel : MonoBehaviour {
         }
 		
         int zoneProgress = CBDManager.HighestZone + 1;
-        if (ZoneSelectPanel.unlockNextZone && zoneProgress < 6)
+        if (ZoneSelectPanel.unlockNextZone && zoneProgress < CBDManager.ZoneCount)
         {
             StartCoroutine(indicateUnlockNextZone(zoneProgress));
 			
@@ -121,7 +121,7 @@ public class ZoneSelectPanel : MonoBehaviour {
 	
     private IEnumerator indicateUnlockNextZone (int zone)
     {
-        if (zone >= 6)
+        if (zone >= CBDManager.ZoneCount)
         {
             yield break;
         }
