@@ -313,7 +313,7 @@ public class CBDManager : MonoBehaviour
 					GameCenterManager.ReportAchievementsProgress((int)Achievements.allSkulls, 100);
 				}
 			}
-			int index = (int)level / LevelsPerZone;
+			int index = level / LevelsPerZone;
 			int sweetID = index * LevelsPerZone;
 			
 			//are all levels in zone done?
@@ -908,8 +908,7 @@ public class CBDManager : MonoBehaviour
 		return splitLine;
 	}
 	private int[] getLevelDataArray(string data, char sep = ',') {
-		var hplData = PBInfo.ArrayFromString<int>(data, sep, MAXLEVELS, -1);
-		return hplData;
+		return PBInfo.ArrayFromString<int>(data, sep, MAXLEVELS, -1);
 	}
 
 	public static void SaveGameData() {
@@ -951,7 +950,7 @@ public class CBDManager : MonoBehaviour
 		foreach (GameObject go in touchedObjects) {
 			pos += go.transform.localPosition;
 		}
-		pos /= (float)touchedObjects.Count;
+		pos /= touchedObjects.Count;
 		int level = touchedObjects.Count-5;
 		if (level >= Constants.bonusWords.Length) {
 			level = Constants.bonusWords.Length-1;

@@ -165,7 +165,7 @@ public class GameCenterManager : MonoBehaviour{
 
 		// Sign in user
 		if ( Application.platform == RuntimePlatform.Android ) {
-			Social.localUser.Authenticate( new Action<bool>( result => {
+			Social.localUser.Authenticate( result => {
 				if ( result ){
 					isSignedIn = true;
 					GameCenterButton.userName = Social.localUser.userName;
@@ -185,7 +185,7 @@ public class GameCenterManager : MonoBehaviour{
 				else
 					GameCenterButton.userName = "Google Play";
 				
-			}));
+			});
 		}
 	}
 
@@ -336,11 +336,11 @@ public class GameCenterManager : MonoBehaviour{
 			return;
 		
 		if ( Social.localUser.authenticated ){
-			Social.ReportScore( highscore, GameGlobal.GPlayLeaderboards[leaderboard], new System.Action<bool>((bool success) => {
+			Social.ReportScore( highscore, GameGlobal.GPlayLeaderboards[leaderboard], (bool success) => {
 				if ( success ){
-					getGPLeaderBoardRanking(GameGlobal.GPlayLeaderboards[leaderboard], new System.Action<string, int, long>(instance.gotRanking));
+					getGPLeaderBoardRanking(GameGlobal.GPlayLeaderboards[leaderboard], instance.gotRanking);
 				}
-			}));
+			});
 		}
 
 		#endif
@@ -374,13 +374,11 @@ public class GameCenterManager : MonoBehaviour{
 		if ( !asSteps && IsAchievementComplete(achievement) )
 			return true;
 		
-		string id = GameGlobal.AchievementIDs[achievement];
-
 		if ( asSteps ){
 			instance.achievementsToReport.Add(new GPQueuedAchievement(achievement, (int)progress));
 		} else {
-			Social.ReportProgress(GameGlobal.GPlayAchievements[achievement], progress, new System.Action<bool>((bool result) => {
-			}));
+			Social.ReportProgress(GameGlobal.GPlayAchievements[achievement], progress, (bool result) => {
+			});
 		}
 		
 		return false;

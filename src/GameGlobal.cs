@@ -480,8 +480,7 @@ public class GameGlobal : MonoBehaviour {
 	}
 	
 	public static string GetTodaysDate(){
-		string today = System.DateTime.Now.ToString("yyyy-MM-dd");
-		return today;
+		return System.DateTime.Now.ToString("yyyy-MM-dd");
 	}
 
 	
@@ -492,7 +491,7 @@ public class GameGlobal : MonoBehaviour {
 			return true;
 		}
 		
-		AlertBoxDialog.ShowAlertBox("Upgrade App?", "This option is only available in the full version of this App.", "Maybe Later", "Upgrade Now", new Action<int>(performUpgrade));
+		AlertBoxDialog.ShowAlertBox("Upgrade App?", "This option is only available in the full version of this App.", "Maybe Later", "Upgrade Now", performUpgrade);
 		
 		return false;
 	}

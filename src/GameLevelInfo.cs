@@ -177,8 +177,7 @@ public class GameLevelInfo {
 		string[] values = list.Split(separator);
 		if (values.Length % 4 == 0) {
 			for (int x = 0; x < values.Length; x+=4) {									
-				Rect theRect;
-				theRect = new Rect();
+				Rect theRect = new Rect();
 				theRect.x = tryConvertToFloat(values[x]);
 				theRect.y = tryConvertToFloat(values[x+1]);
 				theRect.width = tryConvertToFloat(values[x+2]);

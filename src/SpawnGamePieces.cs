@@ -135,16 +135,14 @@ public class SpawnGamePieces : MonoBehaviour {
 			myPieces.Shuffle();
 			
 			Vector3 nextPosition = new Vector3(minX, -100f, 0.0f);
-			int[] sizes = new int[bubbleSizes.Length];
-			System.Array.Copy(bubbleSizes, sizes, bubbleSizes.Length);
-			float biggest = Mathf.Max(sizes);
+			float biggest = Mathf.Max(bubbleSizes);
 			foreach (GameObject go in myPieces) {
 				go.transform.parent = transform;
 				go.layer = gameObject.layer;
 				go.transform.localPosition = nextPosition;
 				go.transform.localRotation = Quaternion.identity;
 				go.rigidbody2D.velocity = Vector3.down * 0.005f;
-				float newLength = bubbleSizes[Random.Range(0, sizes.Length)];
+				float newLength = bubbleSizes[Random.Range(0, bubbleSizes.Length)];
 				if (newLength != 0.0f) {
 					go.transform.localScale = Vector3.one;
 					UIWidget widget = go.GetComponent<UIWidget>();
@@ -387,8 +385,7 @@ public class SpawnGamePieces : MonoBehaviour {
 	}
 
 	GameObject selectGamePiece() {
-		GameObject selected = PrefabManager.PrefabGamePieces[onlyOnePiece ? 1 : Random.Range(0, dessertTypeMax)];
-		return selected;
+		return PrefabManager.PrefabGamePieces[onlyOnePiece ? 1 : Random.Range(0, dessertTypeMax)];
 	}
 
 	public void AddToSpawnList(StarSpawnRequest ssr) {
@@ -432,7 +429,7 @@ public class SpawnGamePieces : MonoBehaviour {
 			GameObject star = NGUITools.AddChild(holder, TouchManager.YellowStarPrefab);
 			star.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
 			star.transform.eulerAngles = Vector3.zero;
-			star.transform.localPosition = new Vector3(((float)i - 1) * direction.x / 10.0f, ((float)i - 1) * direction.y / 10.0f, 0);
+			star.transform.localPosition = new Vector3((i - 1) * direction.x / 10.0f, (i - 1) * direction.y / 10.0f, 0);
 			YWobble wobble = star.GetComponent<YWobble>();
 			if (wobble != null) {
 				wobble.yWobble = 60.0f;

@@ -98,7 +98,7 @@ public class TouchManager : MonoBehaviour
 	{
 		var adjustRatio = Camera.main.pixelWidth / PBInfo.NGUIScreenSize.x;
 
-		var edgeWidth = (float)rightEdgeLimit * adjustRatio;
+		var edgeWidth = rightEdgeLimit * adjustRatio;
 
 		leftMouseLimit = Camera.main.pixelWidth / 2f - edgeWidth;
 		rightMouseLimit = Camera.main.pixelWidth / 2f + edgeWidth;
@@ -432,7 +432,7 @@ public class TouchManager : MonoBehaviour
 				{
 					StarSpawnRequest request = new StarSpawnRequest();
 					request.bonusType = BonusType.Horizontal3;
-					request.direction = (Vector3) (starOrigin.transform.position - touchedObjects[touchedObjects.Count - 1].transform.position).normalized;
+					request.direction = (starOrigin.transform.position - touchedObjects[touchedObjects.Count - 1].transform.position).normalized;
 					request.pieceType = GamePiece.getGamePiece(starOrigin).pieceType;
 					
 					if (request.pieceType == PieceType.Star)
@@ -452,7 +452,7 @@ public class TouchManager : MonoBehaviour
 				int[] typeIndeces = new int[SpawnGamePieces.Instance.bubbleTypeCount.Length];
 				for (int i=0; i < typeIndeces.Length; i++)
 				{
-					typeIndeces[i] = (int) i + 1;
+					typeIndeces[i] = i + 1;
 				}
 				
 				int[] copyArray = (int[]) SpawnGamePieces.Instance.bubbleTypeCount.Clone();
