@@ -314,12 +314,12 @@ public class CBDManager : MonoBehaviour
 				}
 			}
 			int index = level / LevelsPerZone;
-			int sweetID = index * LevelsPerZone;
+			int firstZoneLevel = index * LevelsPerZone;
 			
 			//are all levels in zone done?
 			bool zoneComplete = true;
 			for (int k=0; k<LevelsPerZone; k++) {
-				if (levelHearts[sweetID+k] <= 0) {
+				if (levelHearts[firstZoneLevel+k] <= 0) {
 					zoneComplete = false;
 					break;
 				}
@@ -773,8 +773,8 @@ public class CBDManager : MonoBehaviour
 		if (zone != HighestZone + 1) {
 			return;
 		}
-		var lastLevelInZone = (HighestZone+1) * LevelsPerZone;
-		for (int i=0, h = lastLevelInZone; i<=h; i++) {
+		var firstLevelInNextZone = (HighestZone+1) * LevelsPerZone;
+		for (int i=0, h = firstLevelInNextZone; i<=h; i++) {
 			if (levelHearts[i] < 0) levelHearts[i] = 0;
 			if (levelHighScores[i] < 0) levelHighScores[i] = 0;
 		}
@@ -867,8 +867,8 @@ public class CBDManager : MonoBehaviour
 		strLevelHearts = ObscuredPrefs.GetString(kLevelHearts, "0");
 		levelHearts = getLevelDataArray(strLevelHearts);
 		
-		string removeAdsBonusInfo = PlayerPrefs.GetString(kSawTypeDialogCount, "0,0,0,0");
-		_sawTypeDialogCount = PBInfo.ArrayFromString<int>(removeAdsBonusInfo, ',');
+		string sawTypeDialogInfo = PlayerPrefs.GetString(kSawTypeDialogCount, "0,0,0,0");
+		_sawTypeDialogCount = PBInfo.ArrayFromString<int>(sawTypeDialogInfo, ',');
 		
 
 		HighScoreForCurrentLevel = levelHighScores[currentLevel];
@@ -934,8 +934,8 @@ public class CBDManager : MonoBehaviour
 		PlayerPrefs.SetString(kLastAwardDate, lastAwardDate);
 		PlayerPrefs.SetFloat(kBegDelay, begDelay);
 		
-		string removeAdsBonusInfo = PBInfo.StringFromArray<int>(_sawTypeDialogCount, ',');
-		PlayerPrefs.SetString(kSawTypeDialogCount, removeAdsBonusInfo);
+		string sawTypeDialogInfo = PBInfo.StringFromArray<int>(_sawTypeDialogCount, ',');
+		PlayerPrefs.SetString(kSawTypeDialogCount, sawTypeDialogInfo);
 		
 		PlayerPrefs.Save();
 	}
@@ -1056,26 +1056,26 @@ public class CBDManager : MonoBehaviour
 		}
 		
 		string hpl = PlayerPrefs.GetString(oldHEARTS_PER_LEVEL, "0");
-		int[] hpll = null;
+		int[] hplData = null;
 		if (hpl != null && hpl.Length > 0) {
-			hpll = getLevelDataArray(hpl, '|');
+			hplData = getLevelDataArray(hpl, '|');
 		}
 		string hspl = PlayerPrefs.GetString(oldHIGHSCORE_PER_LEVEL, "0");
 		int[] hsplData = null;
 		if (hspl != null && hspl.Length > 0) {
 			hsplData = getLevelDataArray(hspl, '|');
 		}
-		if (hsplData != null && hpll != null && hpll.Length == hsplData.Length && hpll.Length == levelHearts.Length) {
+		if (hsplData != null && hplData != null && hplData.Length == hsplData.Length && hplData.Length == levelHearts.Length) {
 			//find highestLevel
 			int h = -1;
 			totalHearts = 0;
 			for (int i=0; i<levelHearts.Length; i++) {
 				if (h < 0) {
-					if (hpll[i] < 0 || hsplData[i] < 0) {
+					if (hplData[i] < 0 || hsplData[i] < 0) {
 						h = i - 1;
 					}
 				}
-				levelHearts[i] = hpll[i];
+				levelHearts[i] = hplData[i];
 				if (levelHearts[i] > 0) {
 					totalHearts += levelHearts[i];
 				}

@@ -12,9 +12,9 @@ public class PrefabSpawner : MonoBehaviour {
 
 			for (int i = transform.childCount - 1; i >= 0; i--)
 			{
-				Transform a = transform.GetChild(i);
-				a.parent = null;
-				Destroy(a.gameObject);
+				Transform child = transform.GetChild(i);
+				child.parent = null;
+				Destroy(child.gameObject);
 			}
 		}
 		

@@ -192,8 +192,8 @@ public class SpawnGamePieces : MonoBehaviour {
 
 	void DessertAdd(GameObject g) {
 		gamePieces.Add(g);
-		GamePiece go = GamePiece.getGamePiece(g);
-		if ((int)go.pieceType <= currentInfo.dessertTypeMax) bubbleTypeCount[(int)go.pieceType - 1] += 1;
+		GamePiece piece = GamePiece.getGamePiece(g);
+		if ((int)piece.pieceType <= currentInfo.dessertTypeMax) bubbleTypeCount[(int)piece.pieceType - 1] += 1;
 	}
 	
 	public void AddWarning(GameObject go) {
@@ -380,8 +380,8 @@ public class SpawnGamePieces : MonoBehaviour {
 
 	public void RemoveObject(GameObject g) {
 		gamePieces.Remove(g);
-		GamePiece go = GamePiece.getGamePiece(g);
-		if ((int)go.pieceType <= currentInfo.dessertTypeMax) bubbleTypeCount[(int)go.pieceType - 1] -= 1;
+		GamePiece piece = GamePiece.getGamePiece(g);
+		if ((int)piece.pieceType <= currentInfo.dessertTypeMax) bubbleTypeCount[(int)piece.pieceType - 1] -= 1;
 	}
 
 	GameObject selectGamePiece() {

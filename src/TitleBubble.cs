@@ -12,13 +12,13 @@ public class TitleBubble : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-		Vector3 trans = this.transform.localPosition;
+		Vector3 pos = this.transform.localPosition;
 		this.rigidbody2D.angularVelocity = 0;
-		if( trans.y < bottomYPos )
+		if( pos.y < bottomYPos )
 		{
-			trans.y = (topYPos + Random.Range( 0, 32 ));
-			trans.x = Random.Range( minXPos, maxXPos ) ;
-			this.transform.localPosition = trans;
+			pos.y = (topYPos + Random.Range( 0, 32 ));
+			pos.x = Random.Range( minXPos, maxXPos ) ;
+			this.transform.localPosition = pos;
 			this.rigidbody2D.velocity = new Vector2( 0, -0.1f );
 			this.rigidbody2D.angularVelocity = 0;
 		}

@@ -468,10 +468,10 @@ public class TouchManager : MonoBehaviour
 				
 				foreach (GameObject piece in SpawnGamePieces.Instance.gamePieces)
 				{
-					GamePiece gameObject = GamePiece.getGamePiece(piece);
+					GamePiece gamePiece = GamePiece.getGamePiece(piece);
 					
-					if (gameObject.pieceType == firstPieceType ||
-					    gameObject.pieceType == mostPopularType)
+					if (gamePiece.pieceType == firstPieceType ||
+					    gamePiece.pieceType == mostPopularType)
 					{
 						pendingHits.Add(piece);
 					}
@@ -567,7 +567,7 @@ public class TouchManager : MonoBehaviour
 		Destroy(target.GetComponent<SpriteSizeFromLocalScale>());
 		MoveToPosition m = target.AddComponent<MoveToPosition>();
 		m.targetPosition = new Vector3(0f, -360f, -10f);
-		m.targetScale = new Vector3(lineZDepth, lineZDepth, lineZDepth);
+		m.targetScale = new Vector3(.1f, .1f, .1f);
 		m.timeForMove = .3f;
 		m.destroyAfterMove = true;
 		m.useChildRotation = true;
